@@ -134,6 +134,14 @@ internal class Module
     [DllImport("tidy.dll")]
     public static extern unsafe _TidyDoc* tidyCreate();
 
+    public unsafe delegate int TidyReportFilter(_TidyDoc* tdoc, int lvl, uint line, uint col, sbyte* mssg);
+
+    [DllImport("tidy.dll")]
+    public static extern unsafe int tidySetReportFilter(_TidyDoc* pTD, TidyReportFilter filtCallback);
+
+    // aa as Tidy's report filter, kept here so that it is never collected
+    public static unsafe TidyReportFilter aaFilter = new TidyReportFilter(aa);
+
     /// 
     /// This is used just capture errors even though they are not used
     /// 
