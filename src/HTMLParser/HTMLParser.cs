@@ -145,15 +145,17 @@ namespace _HTMLParser
                     m_strTitle = getNodeText(Module.tidyGetChild(pNode));
                 else if (Module.tidyNodeIsMETA(pNode) != 0)
                 {
-                    string strContent = (getValue(Module.tidyAttrGetCONTENT(pNode)) + "").ToLower();
+                    string strRawContent = getValue(Module.tidyAttrGetCONTENT(pNode)) + "";
+                    string strContent = strRawContent.ToLower();
+                    int iUrl = strContent.IndexOf("url=");
                     if (string.Compare(getValue(Module.tidyAttrGetNAME(pNode)), "robots", true) == 0)
                     {
                         bIndex = strContent.IndexOf("noindex") == -1 && strContent.IndexOf("none") == -1;
                         bFollow = strContent.IndexOf("nofollow") == -1 && strContent.IndexOf("none") == -1;
                         bGetImages = strContent.IndexOf("noimageindex") == -1;
                     }
-                    else if (string.Compare(getValue(Module.tidyAttrGetHTTP_EQUIV(pNode)), "refresh", true) == 0 && strContent.IndexOf("url=") != -1)
-                        strRefresh = getValue(Module.tidyAttrGetCONTENT(pNode)).Substring(strContent.IndexOf("url=") + 4).Trim();
+                    else if (string.Compare(getValue(Module.tidyAttrGetHTTP_EQUIV(pNode)), "refresh", true) == 0 && iUrl != -1)
+                        strRefresh = strRawContent.Substring(iUrl + 4).Trim();
                 }
             }
             if (bFollow && strRefresh != null)
@@ -169,8 +171,10 @@ namespace _HTMLParser
             {
                 if (Module.tidyNodeIsText(pNode) != 0)
                 {
+                    if (bSkipText)
+                        continue;
                     string strText = getNodeText(pNode);
-                    if (bSkipText || strText.Length == 0)
+                    if (strText.Length == 0)
                         continue;
                     m_sbText.Append(m_sbText.Length > 0 ? " " : "").Append(strText);
                     m_excerptList.Add(strText);
