@@ -35,6 +35,31 @@ public class HTMLDocumentTests
     }
 
     [Fact]
+    public void ParsesTextAtEitherEnd()
+    {
+        Node root = new HTMLDocument(" Hello <b>you</b> all").tree;
+        Assert.Equal(new[] { " Hello ", null, " all" }, new[] { sub(root, 0).Text, sub(root, 1).Text, sub(root, 2).Text });
+    }
+
+    [Fact]
+    public void ParsesValuelessParamsSlashAndWhitespace()
+    {
+        Node root = new HTMLDocument("<input checked name=c value= ><img src=\"a.gif\" /><p class=\"x\"  >").tree;
+        string parms = sub(root, 0).ParamString;
+        Assert.Contains(" checked = \"\"", parms);
+        Assert.Contains(" name = \"c\"", parms);
+        Assert.Contains(" value = \"\"", parms);
+        Assert.Equal(3, parms.Split(" = ").Length - 1);
+        Assert.Equal(" src = \"a.gif\"", sub(root, 1).ParamString);
+        Assert.Equal(" class = \"x\"", sub(root, 2).ParamString);
+
+        Node a = sub(new HTMLDocument("<a\n href=\"x\"\n class=y\n>link</a>").tree, 0);
+        Assert.Equal("a", a.Tag);
+        Assert.Contains(" class = \"y\"", a.ParamString);
+        Assert.Equal("link", sub(a, 0).Text);
+    }
+
+    [Fact]
     public void EmptyStringGivesBareRoot()
     {
         Node root = new HTMLDocument("").tree;

@@ -50,7 +50,7 @@ namespace HTMLParser
 
                         // Parse the tag name
                         int start = i;
-                        while (html[i] != ' ' && html[i] != '>')
+                        while (!Char.IsWhiteSpace(html[i]) && html[i] != '>')
                             i++;
                         string tagName = html.Substring(start, i - start);
 
@@ -73,13 +73,13 @@ namespace HTMLParser
                 {
                     // Move back past any whitespace chars
                     i--;
-                    while (Char.IsWhiteSpace(html[i]))
+                    while (i >= 0 && Char.IsWhiteSpace(html[i]))
                         i--;
                     i++;
 
                     // Parse the text to the next tag
                     int start = i;
-                    while (html[i] != '<')
+                    while (i < html.Length && html[i] != '<')
                         i++;
                     string text = html.Substring(start, i - start);
 

@@ -52,34 +52,42 @@ namespace HTMLParser
         {
             for (int i = 0; i < parms.Length; i++)
             {
-                // Move past any whitespace chars
-                while (Char.IsWhiteSpace(parms, i))
+                // Move past any whitespace chars and a closing "/"
+                while (i < parms.Length && (Char.IsWhiteSpace(parms, i) || parms[i] == '/'))
                     i++;
+                if (i == parms.Length)
+                    break;
 
                 // Parse the parm name
                 int start = i;
-                while (parms[i] != ' ' && parms[i] != '=')
+                while (i < parms.Length && !Char.IsWhiteSpace(parms, i) && parms[i] != '=')
                     i++;
                 string key = parms.Substring(start, i - start);
 
-                // Move to the next "=" symbol
-                while (parms[i] != '=') i++;
+                // Move to the next "=" symbol, a parm without one has an empty value
+                while (i < parms.Length && Char.IsWhiteSpace(parms, i)) i++;
+                if (i == parms.Length || parms[i] != '=')
+                {
+                    param[key] = "";
+                    i--;
+                    continue;
+                }
                 i++;
 
                 // Move past any whitespace chars
-                while (Char.IsWhiteSpace(parms, i))
+                while (i < parms.Length && Char.IsWhiteSpace(parms, i))
                     i++;
 
                 // Parse the value
                 start = i;
                 char delimiter = ' ';
-                if (parms[i] == '"' || parms[i] == '\'')
+                if (i < parms.Length && (parms[i] == '"' || parms[i] == '\''))
                 {
                     start++;
                     delimiter = parms[i];
                     i++;
                 }
-                while (i != parms.Length && parms[i] != delimiter)
+                while (i != parms.Length && parms[i] != delimiter && !(delimiter == ' ' && Char.IsWhiteSpace(parms, i)))
                     i++;
                 string value = parms.Substring(start, i - start);
 
