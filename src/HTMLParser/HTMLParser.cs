@@ -107,7 +107,7 @@ namespace _HTMLParser
             bIndex = bFollow = bGetImages = true;
 
             m_tdoc = Module.tidyCreate();
-            Module.tidySetReportFilter(m_tdoc, Module.aaFilter);
+            Module.tidySetReportFilter(m_tdoc, Module.errorFilterCallback);
 
             fixed (byte* pEncoding = TidyString.getBytes("utf8"))
                 if (Module.tidyOptSetValue(m_tdoc, TidyCharEncoding, (sbyte*)pEncoding) == 0)

@@ -139,13 +139,13 @@ internal class Module
     [DllImport("tidy.dll")]
     public static extern unsafe int tidySetReportFilter(_TidyDoc* pTD, TidyReportFilter filtCallback);
 
-    // aa as Tidy's report filter, kept here so that it is never collected
-    public static unsafe TidyReportFilter aaFilter = new TidyReportFilter(aa);
+    // errorFilter as Tidy's report filter, kept here so that it is never collected
+    public static unsafe TidyReportFilter errorFilterCallback = new TidyReportFilter(errorFilter);
 
     /// 
     /// This is used just capture errors even though they are not used
     /// 
-    public static unsafe int aa(_TidyDoc* t, int lvl, uint line, uint col, sbyte* msg)
+    public static unsafe int errorFilter(_TidyDoc* t, int lvl, uint line, uint col, sbyte* msg)
     {
         return 0;
     }
