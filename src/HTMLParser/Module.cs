@@ -121,12 +121,12 @@ internal class Module
     public static extern unsafe _TidyNode* tidyGetHead(_TidyDoc* pTDoc);
 
     [DllImport("tidy.dll")]
-    public static extern unsafe int tidyParseString(_TidyDoc* pTD, sbyte* ppcURL);
+    public static extern unsafe int tidyParseString(_TidyDoc* pTD, sbyte* pcContent);
 
     [DllImport("tidy.dll")]
-    public static extern unsafe int tidyOptSetInt(_TidyDoc* pTD, int roXXX, uint vVVV);
+    public static extern unsafe int tidyOptSetInt(_TidyDoc* pTD, int optId, uint val);
     [DllImport("tidy.dll")]
-    public static extern unsafe int tidyOptSetValue(_TidyDoc* pTD, int roXXX, sbyte* v_pVVV);
+    public static extern unsafe int tidyOptSetValue(_TidyDoc* pTD, int optId, sbyte* pcVal);
 
     [DllImport("tidy.dll")]
     public static extern unsafe sbyte* GetOptNameFromName(sbyte* optn);
